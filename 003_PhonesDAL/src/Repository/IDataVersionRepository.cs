@@ -1,0 +1,9 @@
+using PhonesDAL.Models;
+
+namespace PhonesDAL.Repository
+{
+    public interface IDataVersionRepository
+    {
+        DataVersion GetLastVersion();
+    }
+}

@@ -1,3 +1,5 @@
+using System;
+using PhoneDetectorCommon.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -18,5 +20,9 @@ namespace LorbeNo.Views
             if (phoneRecord.SearchItems.Count == 0)
                 phoneRecord.RetrieveRecordInfo();
         }
+
+        /// <summary>Opens the form that asks the server to check the number.</summary>
+        private void RequestForm_Clicked(object sender, EventArgs e) =>
+            Navigation.PushAsync(new RequestPhoneCheckPage(new RequestPhoneInfo { PhoneNumber = ((PhoneRecordViewModel)BindingContext).PhoneRecord.PhoneNumber }));
     }
 }

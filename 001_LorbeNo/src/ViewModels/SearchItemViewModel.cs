@@ -1,6 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
+using LorbeNo.Extensions;
+using LorbeNo.Helpers;
+using LorbeNo.Services;
 using LorbeNo.Views;
 using PhonesDAL.Models;
+using PhonesDAL.Repository;
 using Xamarin.Forms;
 
 namespace LorbeNo.ViewModels
@@ -36,7 +43,41 @@ namespace LorbeNo.ViewModels
             FormattedAddress = union.FormattedAddress;
             MapUrl = union.MapUrl;
             Website = union.Website;
+            var translate = new TranslateExtension();
+            if (!string.IsNullOrEmpty(union.BusinessStatus))
+            {
+                // A status with no resource is shown as it is stored.
+                translate.Text = union.BusinessStatus;
+                var status = (string)translate.ProvideValue(null);
+                BusinessStatus = status == string.Empty ? union.BusinessStatus : status;
+            }
+            // A single line for the whole week goes to Monday's line.
+            var days = WorkHoursConversion.SplitIntoWeekdays(union.OpeningHours) ?? new string[0];
+            string Day(int i) => i < days.Length ? WorkHoursConversion.Translate(translate, days[i]) : null;
+            WorkHoursMonday = Day(0);
+            WorkHoursTuesday = Day(1);
+            WorkHoursWednesday = Day(2);
+            WorkHoursThursday = Day(3);
+            WorkHoursFriday = Day(4);
+            WorkHoursSaturday = Day(5);
+            WorkHoursSunday = Day(6);
+            using (var unitOfWork = DbHelper.CreateUnitOfWork())
+            {
+                HasPhoneNumberHistory = unitOfWork.SearchRepository.HasPhoneNumberHistory(PhoneNumber);
+                HasOrganizationHistory = unitOfWork.SearchRepository.HasOrganizationHistory(OrganizationName);
+            }
+            IsDefaultPhoneDialer = DependencyService.Get<IPermissionService>().IsDefaultPhoneApp();
+            ShowPhoneHistoryCommand = new Command(() => ShowHistory(PhoneNumber, true, r => r.GetPhoneNumberHistory(PhoneNumber)));
+            ShowOrganizationHistoryCommand = new Command(() => ShowHistory(OrganizationName, false, r => r.GetOrganizationHistory(OrganizationName)));
+            MakeACallCommand = new Command(() => DependencyService.Get<IStartCallService>().StartCall(PhoneNumber));
             ShowPhoneOrganizationItemCommand = new Command(() => PushPage(new SearchItemDetailPage(this)));
+        }
+
+        private static void ShowHistory(string record, bool isPhoneHistory, Func<ISearchRepository, IEnumerable<PhoneOrganizationUnion>> history)
+        {
+            using var unitOfWork = DbHelper.CreateUnitOfWork();
+            var items = history(unitOfWork.SearchRepository).Select(x => new HistoryItemViewModel(x, isPhoneHistory)).ToList();
+            PushPage(new HistoryPage(record, items));
         }
 
         /// <summary>Opens the page in the tab that is shown.</summary>

@@ -93,9 +93,9 @@ namespace LorbeNo.Tests
             ((SearchItemViewModel)page.BindingContext).ShowPhoneHistoryCommand.Execute(null);
 
             Assert.EndsWith("+375171111111\nArchive date\nRecord\n- " + Closed.ToLocalTime().ToShortDateString() + " | OLD SHOP", TestDevice.Screen());
-            // The Copied toast needs the Android notification service, not on this branch yet.
             Find<ListView>(page.Navigation.NavigationStack.Last()).NotifyRowTapped(0, null);
             Assert.Equal("OLD SHOP", Clipboard.Text);
+            Assert.Equal("Copied", Android.DeviceState.Toasts.Last());
         }
 
         [Theory]

@@ -21,7 +21,7 @@ namespace LorbeNo.ViewModels
             CopyRecordCommand = new Command(async () =>
             {
                 await Clipboard.SetTextAsync(TransitionName);
-                DependencyService.Get<INotificationService>()?.ShowToast(Resource.Copied);
+                DependencyService.Get<INotificationService>().ShowToast(Resource.Copied);
             });
         }
     }

@@ -45,10 +45,7 @@ namespace Android.Telecom
 {
     public enum CallState { New = 0, Dialing = 1, Ringing = 2, Holding = 3, Active = 4, Disconnected = 7, SelectPhoneAccount = 8, Connecting = 9, Disconnecting = 10, PullingCall = 11 }
 
-    public static class VideoProfile
-    {
-        public const int StateAudioOnly = 0;
-    }
+    public enum VideoProfileState { AudioOnly = 0 }
 
     public class Call
     {
@@ -64,20 +61,23 @@ namespace Android.Telecom
         public CallState State { get; private set; }
         /// <summary>The DTMF tones played, in order; a stop is written as '-'.</summary>
         public List<char> DtmfTones { get; } = new List<char>();
+        public bool Rejected { get; private set; }
 
         public Details GetDetails() => details;
 
         public void RegisterCallback(Callback callback) => callbacks.Add(callback);
         public void UnregisterCallback(Callback callback) => callbacks.Remove(callback);
 
-        public void Answer(int videoState)
+        public void Answer(VideoProfileState videoState)
         {
             if (State == CallState.Ringing) SetState(CallState.Active);
         }
 
         public void Reject(bool rejectWithMessage, string textMessage)
         {
-            if (State == CallState.Ringing) SetState(CallState.Disconnected);
+            if (State != CallState.Ringing) return;
+            Rejected = true;
+            SetState(CallState.Disconnected);
         }
 
         public void Disconnect()

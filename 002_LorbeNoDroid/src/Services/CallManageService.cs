@@ -24,7 +24,7 @@ namespace LorbeNo.Droid.Services
         /// <summary>The state by its name: "Ringing", "Active", "Holding", "Disconnected", ...</summary>
         public string CallState => call.State.ToString();
 
-        public void Answer() => call.Answer(VideoProfile.StateAudioOnly);
+        public void Answer() => call.Answer(VideoProfileState.AudioOnly);
 
         public void Hangup() => call.Disconnect();
 

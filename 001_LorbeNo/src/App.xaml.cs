@@ -33,6 +33,8 @@ namespace LorbeNo
                             if (currentDataVersiom.CompareTo(updatedDataVersiom) < 0)
                             {
                                 File.Copy(tempDbPath, targetDbPath, true);
+                                // Pooled connections opened before the copy would go on reading the old data.
+                                Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
                             }
                         }
 

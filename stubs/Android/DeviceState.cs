@@ -37,6 +37,7 @@ namespace Android
             ActivityResultRequests.Clear();
             NotificationChannels.Clear();
             IsDefaultDialer = false;
+            FreeBytes = DefaultFreeBytes;
             ResetMore();
         }
 

@@ -38,6 +38,7 @@ namespace Android
             NotificationChannels.Clear();
             IsDefaultDialer = false;
             Toasts.Clear(); Notifications.Clear();
+            FreeBytes = DefaultFreeBytes;
             ResetMore();
         }
 

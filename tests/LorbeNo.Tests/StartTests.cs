@@ -11,7 +11,7 @@ namespace LorbeNo.Tests
         [Fact]
         public void LauncherStartShowsTheThreeTabsAndCopiesTheDatabase()
         {
-            var storage = TestDevice.NewStorage();
+            TestDevice.NewStorage();
 
             TestDevice.Start();
 
@@ -34,7 +34,6 @@ namespace LorbeNo.Tests
             TestDevice.Start();
 
             Assert.False(File.Exists(Path.Combine(storage, "phonesTemp.db")));
-            SqliteConnection.ClearAllPools();
             using var service = new DatabaseFileService(DbHelper.CreateUnitOfWork());
             Assert.Equal(expected, service.GetLocalDataVersion());
         }

@@ -74,6 +74,11 @@ namespace LorbeNo.Tests
             var root = Directory.CreateDirectory(Path.Combine(storage, "server")).FullName;
             await using var server = await StartServer(root);
             TestDevice.CreateDatabase(Path.Combine(root, "phones.db"), 2);
+            using (var context = new PhonesDAL.PhonesContext(Path.Combine(root, "phones.db")))
+            {
+                context.Organizations.Add(new PhonesDAL.Models.Organization { Name = "NEW SHOP", Phones = { new PhonesDAL.Models.Phone { PhoneNumber = "+375170000000" } } });
+                context.SaveChanges();
+            }
             SqliteConnection.ClearAllPools();
             ServeUpdateInfo(root, 2, new FileInfo(Path.Combine(root, "phones.db")).Length);
             TestDevice.Start();
@@ -88,6 +93,8 @@ namespace LorbeNo.Tests
             TestDevice.Start();
             settings = ShowSettings();
             Assert.Contains("Current version\n2", TestDevice.Screen());
+            using (var unitOfWork = DbHelper.CreateUnitOfWork())
+                Assert.Equal(1, unitOfWork.SearchRepository.GetSearchItemsCount("new shop"));
             settings.RequestDefaultPhoneAppCommand.Execute(null);
             settings.NavigateToSettingsCommand.Execute(null);
             Assert.Equal(10, DeviceState.ActivityResultRequests.Single().RequestCode);

@@ -132,7 +132,6 @@ namespace Android.App.Roles
     public class RoleManager
     {
         public const string RoleDialer = "android.app.role.DIALER";
-        public bool IsRoleAvailable(string role) => role == RoleDialer;
         public bool IsRoleHeld(string role) => role == RoleDialer && DeviceState.IsDefaultDialer;
         public Intent CreateRequestRoleIntent(string role) => new Intent("android.app.role.action.REQUEST_ROLE");
     }

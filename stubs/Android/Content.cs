@@ -9,7 +9,7 @@ using Android.OS;
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTask = 0x8000, NoUserAction = 0x40000, SingleTop = 0x20000000 }
+    public enum ActivityFlags { NewTask = 0x10000000, ClearTask = 0x8000, NoUserAction = 0x40000 }
 
     public partial class Context
     {
@@ -63,7 +63,6 @@ namespace Android.Content
         public Bundle Extras { get; private set; }
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 
         public Intent PutExtra(string name, string value)
         {
@@ -132,7 +131,7 @@ namespace Android.OS
     }
 
     [Flags]
-    public enum WakeLockFlags { Partial = 1, ProximityScreenOff = 32 }
+    public enum WakeLockFlags { ProximityScreenOff = 32 }
 
     public class PowerManager
     {

@@ -19,14 +19,11 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Device.PlatformServices = new PlatformServices(activity.GetType().Assembly);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            IsInitialized = true;
         }
 
         private class SystemResourcesProvider : ISystemResourcesProvider

@@ -66,7 +66,6 @@ namespace Android.Telecom
         public Details GetDetails() => details;
 
         public void RegisterCallback(Callback callback) => callbacks.Add(callback);
-        public void UnregisterCallback(Callback callback) => callbacks.Remove(callback);
 
         public void Answer(VideoProfileState videoState)
         {

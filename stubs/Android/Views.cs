@@ -11,7 +11,7 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     [Flags]
-    public enum WindowManagerFlags { DismissKeyguard = 0x400000, ShowWhenLocked = 0x80000, TurnScreenOn = 0x200000, KeepScreenOn = 0x80 }
+    public enum WindowManagerFlags { DismissKeyguard = 0x400000, ShowWhenLocked = 0x80000, TurnScreenOn = 0x200000 }
 
     public class Window
     {
@@ -25,12 +25,11 @@ namespace Android.Views
 
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
-        public bool HasFocus { get; private set; }
         public List<View> Children { get; } = new List<View>();
         public event EventHandler Click;
 
-        public bool RequestFocus() => HasFocus = true;
-        public void ClearFocus() => HasFocus = false;
+        public bool RequestFocus() => true;
+        public void ClearFocus() { }
 
         /// <summary>What a tap on the view does.</summary>
         public void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
@@ -61,11 +60,6 @@ namespace Android.Views
                 "invisible" => ViewStates.Invisible,
                 _ => ViewStates.Visible,
             };
-            var text = (string)element.Attribute(AndroidNs + "text");
-            if (view is Widget.TextView textView && text != null)
-                textView.Text = text.StartsWith("@string/")
-                    ? ResourceTable.Value(ResourceTable.IdOf("string", text.Substring(8)))
-                    : text;
             foreach (var child in element.Elements())
                 view.Children.Add(Inflate(child));
             return view;
@@ -79,7 +73,7 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
+    public enum ShowFlags { Implicit = 1 }
 
     public class InputMethodManager
     {

@@ -29,15 +29,12 @@ namespace Xamarin.Essentials
     public static class Clipboard
     {
         public static string Text { get; set; }
-        public static bool HasText => !string.IsNullOrEmpty(Text);
 
         public static Task SetTextAsync(string text)
         {
             Text = text;
             return Task.CompletedTask;
         }
-
-        public static Task<string> GetTextAsync() => Task.FromResult(Text);
     }
 
     public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
@@ -45,12 +42,6 @@ namespace Xamarin.Essentials
     public static class Connectivity
     {
         public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
-    }
-
-    public static class MainThread
-    {
-        public static bool IsMainThread => true;
-        public static void BeginInvokeOnMainThread(Action action) => action();
     }
 
     public static class Launcher
@@ -63,7 +54,5 @@ namespace Xamarin.Essentials
             OpenedUris.Add(uri);
             return Task.CompletedTask;
         }
-
-        public static Task OpenAsync(Uri uri) => OpenAsync(uri.ToString());
     }
 }

@@ -15,6 +15,9 @@ namespace LorbeNo.ViewModels
     /// <summary>One organization that owns a number, as the search and the record page list it.</summary>
     public class SearchItemViewModel : BaseViewModel
     {
+        private bool? hasPhoneNumberHistory;
+        private bool? hasOrganizationHistory;
+
         public string OrganizationName { get; }
         public string PhoneNumber { get; }
         public string FormattedAddress { get; }
@@ -28,8 +31,9 @@ namespace LorbeNo.ViewModels
         public string WorkHoursFriday { get; }
         public string WorkHoursSaturday { get; }
         public string WorkHoursSunday { get; }
-        public bool HasPhoneNumberHistory { get; }
-        public bool HasOrganizationHistory { get; }
+        /// <summary>Asked of the directory when the organization's page first reads it, not for every search row.</summary>
+        public bool HasPhoneNumberHistory => hasPhoneNumberHistory ??= Search(r => r.HasPhoneNumberHistory(PhoneNumber));
+        public bool HasOrganizationHistory => hasOrganizationHistory ??= Search(r => r.HasOrganizationHistory(OrganizationName));
         public bool IsDefaultPhoneDialer { get; }
         public ICommand ShowPhoneHistoryCommand { get; }
         public ICommand ShowOrganizationHistoryCommand { get; }
@@ -61,11 +65,6 @@ namespace LorbeNo.ViewModels
             WorkHoursFriday = Day(4);
             WorkHoursSaturday = Day(5);
             WorkHoursSunday = Day(6);
-            using (var unitOfWork = DbHelper.CreateUnitOfWork())
-            {
-                HasPhoneNumberHistory = unitOfWork.SearchRepository.HasPhoneNumberHistory(PhoneNumber);
-                HasOrganizationHistory = unitOfWork.SearchRepository.HasOrganizationHistory(OrganizationName);
-            }
             IsDefaultPhoneDialer = DependencyService.Get<IPermissionService>().IsDefaultPhoneApp();
             ShowPhoneHistoryCommand = new Command(() => ShowHistory(PhoneNumber, true, r => r.GetPhoneNumberHistory(PhoneNumber)));
             ShowOrganizationHistoryCommand = new Command(() => ShowHistory(OrganizationName, false, r => r.GetOrganizationHistory(OrganizationName)));
@@ -75,9 +74,14 @@ namespace LorbeNo.ViewModels
 
         private static void ShowHistory(string record, bool isPhoneHistory, Func<ISearchRepository, IEnumerable<PhoneOrganizationUnion>> history)
         {
-            using var unitOfWork = DbHelper.CreateUnitOfWork();
-            var items = history(unitOfWork.SearchRepository).Select(x => new HistoryItemViewModel(x, isPhoneHistory)).ToList();
+            var items = Search(r => history(r).Select(x => new HistoryItemViewModel(x, isPhoneHistory)).ToList());
             PushPage(new HistoryPage(record, items));
+        }
+
+        private static T Search<T>(Func<ISearchRepository, T> query)
+        {
+            using var unitOfWork = DbHelper.CreateUnitOfWork();
+            return query(unitOfWork.SearchRepository);
         }
 
         /// <summary>Opens the page in the tab that is shown.</summary>

@@ -201,8 +201,8 @@ namespace LorbeNo.Droid
         private void ToneInput_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Only the last character typed is sent, so each keystroke produces one tone.
-            // Deletions also fire this event and can resend the new last digit.
-            if (e.Text != null && e.Text.Count() > 0)
+            // Deletions also fire this event; they put no character in, so they send nothing.
+            if (e.Text != null && e.AfterCount > 0)
             {
                 char digit = e.Text.Last();
                 if (keyCodes.Contains(digit))

@@ -85,8 +85,10 @@ namespace Android.Text
 {
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text) { Text = text; }
+        public TextChangedEventArgs(IEnumerable<char> text, int afterCount) { Text = text; AfterCount = afterCount; }
         public IEnumerable<char> Text { get; }
+        /// <summary>How many characters the change put in, as a keystroke gives one and a deletion none.</summary>
+        public int AfterCount { get; }
     }
 }
 
@@ -102,8 +104,13 @@ namespace Android.Widget
             get => text;
             set
             {
+                // The change is what lies between the start and the end that the old and new text share.
+                string old = text ?? "", now = value ?? "";
+                int start = 0, end = 0;
+                while (start < old.Length && start < now.Length && old[start] == now[start]) start++;
+                while (end < old.Length - start && end < now.Length - start && old[old.Length - 1 - end] == now[now.Length - 1 - end]) end++;
                 text = value;
-                TextChanged?.Invoke(this, new TextChangedEventArgs(value));
+                TextChanged?.Invoke(this, new TextChangedEventArgs(value, now.Length - start - end));
             }
         }
 

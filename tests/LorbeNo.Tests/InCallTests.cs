@@ -99,7 +99,7 @@ namespace LorbeNo.Tests
         }
 
         [Fact]
-        public void ContactNameWinsNoCityLeavesTheLineEmptyAndAKeyPlaysItsTone()
+        public void ContactNameWinsNoCityLeavesTheLineEmptyAndAKeyPlaysItsToneButADeletionNone()
         {
             DeviceState.Contacts.Add(("Mom", "112"));
             DeviceState.GrantedPermissions.Add(Manifest.Permission.ReadContacts);
@@ -112,6 +112,8 @@ namespace LorbeNo.Tests
             screen.FindViewById<EditText>(Id.tone_input).Text = "1#";
 
             Assert.True(Until(() => call.DtmfTones.Count == 2));
+            Assert.Equal(new[] { '#', '-' }, call.DtmfTones);
+            screen.FindViewById<EditText>(Id.tone_input).Text = "1";
             Assert.Equal(new[] { '#', '-' }, call.DtmfTones);
             call.SetState(CallState.Disconnected);
             Assert.Empty(DeviceState.Activities);

@@ -367,12 +367,13 @@ namespace LorbeNo.Droid
         /// </summary>
         private void TimePassed(object obj)
         {
-            if (timerDictionary.ContainsKey(phoneNumber))
+            // One lookup: the UI thread may remove the entry on disconnect while a tick runs.
+            if (timerDictionary.TryGetValue(phoneNumber, out CallPhoneTimer callPhoneTimer))
             {
-                ++timerDictionary[phoneNumber].SecondsPassed;
+                ++callPhoneTimer.SecondsPassed;
 
                 string passedTime = DateConversion
-                    .TimeSpanToString(translateText, TimeSpan.FromSeconds(timerDictionary[phoneNumber].SecondsPassed));
+                    .TimeSpanToString(translateText, TimeSpan.FromSeconds(callPhoneTimer.SecondsPassed));
                 RunOnUiThread(() => callTimeView.Text = passedTime);
             }
         }

@@ -82,6 +82,7 @@ namespace LorbeNo.Droid
             {
                 Intent intent = new Intent(ApplicationContext, typeof(MainActivity)).AddFlags(ActivityFlags.NewTask);
                 StartActivity(intent);
+                Finish();
             }
             else
             {

@@ -121,7 +121,7 @@ namespace LorbeNo.Droid
                 if (timerDictionary.ContainsKey(phoneNumber))
                 {
                     timerDictionary[phoneNumber].CallTimer.Dispose();
-                    timerDictionary[phoneNumber].CallTimer = new Timer(TimePassed, null, 0, 1000);
+                    timerDictionary[phoneNumber].CallTimer = new Timer(TimePassed, null, 1000, 1000);
                 }
 
                 toneButton = FindViewById<MaterialButton>(Resource.Id.tone_button);

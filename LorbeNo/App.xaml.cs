@@ -16,7 +16,7 @@ namespace LorbeNo
             InitializeComponent();
             using (var databaseService = new DatabaseFileService(DbHelper.CreateUnitOfWork()))
             {
-                var currentDataVersiom = databaseService.GetLocalDataVersion();
+                var currentDataVersion = databaseService.GetLocalDataVersion();
 
                 var tempDbPath = DbHelper.CreateDbPath("phonesTemp.db");
                 var targetDbPath = DbHelper.CreateDbPath("phones.db");
@@ -27,10 +27,10 @@ namespace LorbeNo
                     {
                         using (var service = new DatabaseFileService(DbHelper.CreateUnitOfWorkTempDb()))
                         {
-                            var updatedDataVersiom = service.GetLocalDataVersion();
+                            var updatedDataVersion = service.GetLocalDataVersion();
                             // Copy only when the downloaded copy is strictly newer; an equal or
                             // older version leaves phones.db untouched.
-                            if (currentDataVersiom.CompareTo(updatedDataVersiom) < 0)
+                            if (currentDataVersion.CompareTo(updatedDataVersion) < 0)
                             {
                                 File.Copy(tempDbPath, targetDbPath, true);
                                 // Pooled connections opened before the copy would go on reading the old data.

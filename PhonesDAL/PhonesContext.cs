@@ -7,7 +7,7 @@ namespace PhonesDAL
     ///<summary>Context of the phone database.</summary>
     public class PhonesContext:DbContext
     {
-        /// <summary>Path to de db data file.</summary>
+        /// <summary>Path to the db data file.</summary>
         readonly string dbPath; 
         /// <summary>Context for the phones table of the database.</summary>
         public DbSet<Phone> Phones { get; set; } 
@@ -33,7 +33,7 @@ namespace PhonesDAL
             this.dbPath = dbPath;
         }
 
-        /// <summary>Configure the DbConctext to use SQLite.</summary>
+        /// <summary>Configure the DbContext to use SQLite.</summary>
         protected override void OnConfiguring(DbContextOptionsBuilder options) => options.UseSqlite($"Data Source={dbPath}");
 
         /// <summary>Configure the many to many relationship between Organization and Phone, and the key of DataVersion.</summary>

@@ -26,7 +26,7 @@ namespace PhonesDAL.Repository
         /// further filters first.
         /// </summary>
         public IQueryable<PhoneOrganizationUnion> GetPhoneOrganizationUnionByNumber(string phoneNumber);
-        public IQueryable<Phone> GetPhonesByNumber(string phoneNumber, int strartIndex, int amount);
+        public IQueryable<Phone> GetPhonesByNumber(string phoneNumber, int startIndex, int amount);
         public Task<Organization> GetOrganizationById(int organizationId);
         public string GetOrganizationNameByNumber(string phoneNumber);
         public Task<string> GetOrganizationNameByNumberAsync(string phoneNumber);

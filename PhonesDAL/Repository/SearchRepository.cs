@@ -64,12 +64,12 @@ namespace PhonesDAL.Repository
             return phonesByNumber;
         }
 
-        public IQueryable<Phone> GetPhonesByNumber(string phoneNumber, int strartIndex, int amount)
+        public IQueryable<Phone> GetPhonesByNumber(string phoneNumber, int startIndex, int amount)
         {
             // Skip and Take run before the includes and with no OrderBy, so which phones fall on a
             // page depends on the database's row order.
             var phonesByNumber = this.context.Phones.Where(x => x.PhoneNumber.Contains(phoneNumber))
-                .Skip(strartIndex).Take(amount).Include(x => x.PhoneOrganizations).ThenInclude(x => x.Organization);
+                .Skip(startIndex).Take(amount).Include(x => x.PhoneOrganizations).ThenInclude(x => x.Organization);
             return phonesByNumber;
         }
 

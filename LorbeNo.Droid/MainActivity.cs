@@ -57,7 +57,7 @@ namespace LorbeNo.Droid
 
                 // Copies the bundled database to the personal folder before the app loads, since
                 // the app reads it from there.
-                AssetFileHandler.CopyToPersonalFolder("phones.db");
+                AssetFileHandler.CopyToPersonalFolder(Constants.DbFileName);
 
                 Xamarin.Essentials.Platform.Init(this, savedInstanceState);
                 Xamarin.Forms.Forms.Init(this, savedInstanceState);
@@ -87,9 +87,9 @@ namespace LorbeNo.Droid
         {
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            // Request code 1 is the contacts permission request; the list is refreshed only once
-            // access is granted.
-            if(requestCode == 1)
+            // Request code 1 is the call log and contacts permission request; the list is refreshed
+            // only once access is granted.
+            if(requestCode == PermissionService.CallLogRequestCode)
             {
                 if(grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                 {
@@ -106,7 +106,7 @@ namespace LorbeNo.Droid
 
             // Request code 10 triggers a refresh delayed by 2000 ms, presumably to let the phone
             // app's changes settle. ContinueWith runs on a thread-pool thread, not the UI thread.
-            if(requestCode == 10)
+            if(requestCode == PermissionService.DefaultPhoneAppRequestCode)
             {
                 var page = GetPhoneRecordsListViewPage();
                 _ = Task.Delay(2000).ContinueWith((task) => page.TryUpdateItems());
@@ -122,7 +122,7 @@ namespace LorbeNo.Droid
             }
 
             // Max importance lets incoming call notifications show as heads-up alerts.
-            NotificationChannel channel = new NotificationChannel("LorbeNoChannel", "Local notifications",
+            NotificationChannel channel = new NotificationChannel(Constants.NotificationChannelId, "Local notifications",
                 NotificationImportance.Max)
             {
                 Description = "Incoming phone detection"

@@ -18,8 +18,8 @@ namespace LorbeNo
             {
                 var currentDataVersion = databaseService.GetLocalDataVersion();
 
-                var tempDbPath = DbHelper.CreateDbPath("phonesTemp.db");
-                var targetDbPath = DbHelper.CreateDbPath("phones.db");
+                var tempDbPath = DbHelper.CreateDbPath(Constants.DbTempFileName);
+                var targetDbPath = DbHelper.CreateDbPath(Constants.DbFileName);
 
                 if (File.Exists(tempDbPath))
                 {

@@ -19,10 +19,9 @@ namespace LorbeNo.Detection
 
         public AbstractCallerNameDetector()
         {
-            var dbFileName = "phones.db";
             var dbPath = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
-                dbFileName);
+                Constants.DbFileName);
             unitOfWork = new UnitOfWork(new PhonesContext(dbPath));
         }
 

@@ -9,17 +9,13 @@ namespace LorbeNo.Helpers
         public static IUnitOfWork CreateUnitOfWork()
         {
             // Same file name and folder as the detector's own database, so both open one database.
-            string dbFileName = "phones.db";
-            string dbPath = CreateDbPath(dbFileName);
-            return new UnitOfWork(new PhonesContext(dbPath));
+            return new UnitOfWork(new PhonesContext(CreateDbPath(Constants.DbFileName)));
         }
 
         public static IUnitOfWork CreateUnitOfWorkTempDb()
         {
             // A separate file in the same folder, kept apart from phones.db.
-            string dbFileName = "phonesTemp.db";
-            string dbPath = CreateDbPath(dbFileName);
-            return new UnitOfWork(new PhonesContext(dbPath));
+            return new UnitOfWork(new PhonesContext(CreateDbPath(Constants.DbTempFileName)));
         }
 
         public static string CreateDbPath(string fileName)

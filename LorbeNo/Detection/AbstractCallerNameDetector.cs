@@ -72,8 +72,7 @@ namespace LorbeNo.Detection
         /// </summary>
         public async Task<string> GetCallerFromDb(string phoneNumber)
         {
-            var organizationName = await unitOfWork.SearchRepository.GetOrganizationNameByNumberAsync(phoneNumber);
-            return organizationName;
+            return await unitOfWork.SearchRepository.GetOrganizationNameByNumberAsync(phoneNumber);
         }
 
         public abstract string GetCallerFromContacts(string phoneNumber);

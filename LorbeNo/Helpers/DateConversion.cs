@@ -17,8 +17,7 @@ namespace LorbeNo.Helpers
         /// </summary>
         public static DateTime ToDateTimeFromUnixEpoch(this long unixDate)
         {
-            var dateTime = UnixEpochStart.AddMilliseconds(unixDate).ToLocalTime();
-            return dateTime;
+            return UnixEpochStart.AddMilliseconds(unixDate).ToLocalTime();
         }
 
         /// <summary>

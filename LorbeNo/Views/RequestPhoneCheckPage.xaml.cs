@@ -14,10 +14,9 @@ namespace LorbeNo.Views
         public RequestPhoneCheckPage(RequestPhoneInfo phoneInfo = null)
         {
             InitializeComponent();
-            var viewModel = new RequestPhoneInfoViewModel(phoneInfo);
             // Must be a RequestPhoneInfoViewModel, because the XAML compiles its bindings against
             // that type.
-            BindingContext = viewModel;
+            BindingContext = new RequestPhoneInfoViewModel(phoneInfo);
         }
     }
 }

@@ -17,8 +17,7 @@ namespace PhonesDAL.Repository
         {           
             // The highest VersionId is taken as the latest, and the result is null when there are
             // no version rows.
-            var version = context.DataVersions.OrderByDescending(x => x.VersionId).FirstOrDefault();
-            return version;
+            return context.DataVersions.OrderByDescending(x => x.VersionId).FirstOrDefault();
         }
     }
 }

@@ -30,8 +30,7 @@ namespace PhonesDAL.Repository
 
         public async Task<Organization> GetOrganization(string placeId)
         {
-            var organization = await context.Organizations.FirstOrDefaultAsync(x => x.PlaceId == placeId);
-            return organization;
+            return await context.Organizations.FirstOrDefaultAsync(x => x.PlaceId == placeId);
         }
 
         public void AddPhone(Phone phone)
@@ -46,26 +45,23 @@ namespace PhonesDAL.Repository
 
         public async Task<Phone> GetPhone(string phoneNumber)
         {         
-            var phone = await context.Phones.FirstOrDefaultAsync(x => x.PhoneNumber == phoneNumber);
-            return phone;
+            return await context.Phones.FirstOrDefaultAsync(x => x.PhoneNumber == phoneNumber);
         }
 
         public async Task<PhoneOrganization> GetPhoneOrganization(int phoneId, int organizationId)
         {
-            var phoneOrganization = await context.PhoneOrganizations.FirstOrDefaultAsync(x =>
+            return await context.PhoneOrganizations.FirstOrDefaultAsync(x =>
                 x.OrganizationId == organizationId &&
                 x.PhoneId == phoneId);
-            return phoneOrganization;
         }
 
 
         public async Task<PhoneOrganization> LastPhoneOrganization(int organizationId)
         {
             // Returns a link with no DeleteDate, or null when the organization has none open.
-            var phoneOrganization = await context.PhoneOrganizations.FirstOrDefaultAsync(x =>
+            return await context.PhoneOrganizations.FirstOrDefaultAsync(x =>
                 x.OrganizationId == organizationId &&
                 x.DeleteDate == null);
-            return phoneOrganization;
         }
 
        

@@ -23,22 +23,19 @@ namespace PhonesDAL.Repository
 
         public async Task<Organization> GetOrganizationById(int organizationId)
         {
-            var organization = await this.context.Organizations.FindAsync(organizationId);
-            return organization;
+            return await this.context.Organizations.FindAsync(organizationId);
         }
 
         string ISearchRepository.GetOrganizationNameByNumber(string phoneNumber)
         {
-            var queryResults = CreatePhoneOrganizationByNumberQuery(phoneNumber);
-            var phoneOrganization = queryResults.FirstOrDefault();
+            var phoneOrganization = CreatePhoneOrganizationByNumberQuery(phoneNumber).FirstOrDefault();
             // Returns null when no current owner exists for the number.
             return phoneOrganization?.Organization.Name;
         }
 
         public async Task<String> GetOrganizationNameByNumberAsync(string phoneNumber)
         {
-            var phoneOrganizations = CreatePhoneOrganizationByNumberQuery(phoneNumber);
-            var phoneOrganization = await phoneOrganizations.FirstOrDefaultAsync().ConfigureAwait(false);
+            var phoneOrganization = await CreatePhoneOrganizationByNumberQuery(phoneNumber).FirstOrDefaultAsync().ConfigureAwait(false);
             return phoneOrganization?.Organization.Name;
         }
 
@@ -46,7 +43,7 @@ namespace PhonesDAL.Repository
         {
             // Only links with no DeleteDate are current owners; the phone number must match
             // exactly, unlike the history methods, which match by substring.
-            var phonesByNumber = this.context.PhoneOrganizations
+            return this.context.PhoneOrganizations
                 .Where(x => x.DeleteDate == null)
                 .Include(x => x.Phone)
                 .Where(x => x.Phone.PhoneNumber.Equals(phoneNumber))
@@ -61,33 +58,29 @@ namespace PhonesDAL.Repository
                     PhoneNumber = x.Phone.PhoneNumber,
                     Website = x.Organization.Website
                 });
-            return phonesByNumber;
         }
 
         public IQueryable<Phone> GetPhonesByNumber(string phoneNumber, int startIndex, int amount)
         {
             // Skip and Take run before the includes and with no OrderBy, so which phones fall on a
             // page depends on the database's row order.
-            var phonesByNumber = this.context.Phones.Where(x => x.PhoneNumber.Contains(phoneNumber))
+            return this.context.Phones.Where(x => x.PhoneNumber.Contains(phoneNumber))
                 .Skip(startIndex).Take(amount).Include(x => x.PhoneOrganizations).ThenInclude(x => x.Organization);
-            return phonesByNumber;
         }
 
         public IEnumerable<PhoneOrganizationUnion> SearchPhoneOrganizations(string query, int startIndex,
             int amount)
         {
-            var results = ConstructSearchQuery(query);
             // Sorting before Skip/Take keeps the pages stable between calls; without an order the
             // database may return rows in any order and pages could overlap.
-            return results.OrderBy(x => x.OrganizationName).Skip(startIndex).Take(amount);
+            return ConstructSearchQuery(query).OrderBy(x => x.OrganizationName).Skip(startIndex).Take(amount);
         }
 
         public int GetSearchItemsCount(string query)
         {
-            var results = ConstructSearchQuery(query);
             // Uses the same filter as SearchPhoneOrganizations, so this count matches the total
             // number of paged rows.
-            return results.Count();
+            return ConstructSearchQuery(query).Count();
         }
 
         public IEnumerable<PhoneOrganizationUnion> GetPhoneNumberHistory(string phoneNumber)
@@ -95,7 +88,7 @@ namespace PhonesDAL.Repository
             // Past owners are the links that have a DeleteDate, newest deletion first. The number
             // is matched by substring, so a short input can pull in the history of several
             // numbers.
-            var phonesByNumber = this.context.PhoneOrganizations
+            return this.context.PhoneOrganizations
                 .Where(x => x.DeleteDate != null)
                 .Include(x => x.Phone)
                 .Where(x => x.Phone.PhoneNumber.Contains(phoneNumber))
@@ -110,14 +103,13 @@ namespace PhonesDAL.Repository
                     PhoneNumber = x.Phone.PhoneNumber,
                     Website = x.Organization.Website
                 }).OrderByDescending(x => x.DeleteDate).ToList();
-            return phonesByNumber;
         }
 
         public IEnumerable<PhoneOrganizationUnion> GetOrganizationHistory(string organizationName)
         {
             // The organization name must match exactly here; the result is loaded into a list
             // before it is returned.
-            var organizationHistory = this.context.PhoneOrganizations
+            return this.context.PhoneOrganizations
                 .Where(x => x.DeleteDate != null)
                 .Include(x => x.Organization)
                 .Where(x => x.Organization.Name == organizationName)
@@ -132,25 +124,22 @@ namespace PhonesDAL.Repository
                     PhoneNumber = x.Phone.PhoneNumber,
                     Website = x.Organization.Website
                 }).OrderByDescending(x => x.DeleteDate).ToList();
-            return organizationHistory;
         }
 
         public bool HasPhoneNumberHistory(string phoneNumber)
         {
             // Uses the same filter as GetPhoneNumberHistory, so it is true exactly when that
             // method would return at least one row.
-            var count = this.context.PhoneOrganizations.Where(x => x.DeleteDate != null)
-                .Include(x => x.Phone).Where(x => x.Phone.PhoneNumber.Contains(phoneNumber)).Count();
-            return count > 0;
+            return this.context.PhoneOrganizations.Where(x => x.DeleteDate != null)
+                .Include(x => x.Phone).Where(x => x.Phone.PhoneNumber.Contains(phoneNumber)).Count() > 0;
         }
 
         public bool HasOrganizationHistory(string organizationName)
         {
             // Uses the same filter as GetOrganizationHistory, so it is true exactly when that
             // method would return at least one row.
-            var count = this.context.PhoneOrganizations.Where(x => x.DeleteDate != null)
-                .Include(x => x.Organization).Where(x => x.Organization.Name == organizationName).Count();
-            return count > 0;
+            return this.context.PhoneOrganizations.Where(x => x.DeleteDate != null)
+                .Include(x => x.Organization).Where(x => x.Organization.Name == organizationName).Count() > 0;
         }
 
         private IQueryable<PhoneOrganizationUnion> ConstructSearchQuery(string query)
@@ -209,10 +198,9 @@ namespace PhonesDAL.Repository
         /// </summary>
         private IQueryable<PhoneOrganization> CreatePhoneOrganizationByNumberQuery(string phoneNumber)
         {
-            var phonesByNumber = this.context.PhoneOrganizations.Where(x => x.DeleteDate == null)
+            return this.context.PhoneOrganizations.Where(x => x.DeleteDate == null)
                 .Include(x => x.Phone).Where(x => x.Phone.PhoneNumber.Equals(phoneNumber))
                 .Include(x => x.Organization);
-            return phonesByNumber;
         }
     }
 }

@@ -47,7 +47,7 @@ public class PhonesDalTests : IDisposable
     int Count(string query) => unit.SearchRepository.GetSearchItemsCount(query);
 
     [Fact]
-    public async Task Job_AddLinkCloseThenSearchOwnerHistoryAndVersion()
+    public async Task AddLinkCloseThenSearchOwnerHistoryAndVersion()
     {
         var db = await Db(("+375171234567", "CAFE LENINA", "ул. Ленина, 1", new DateTime(2024, 5, 1)),
                           ("+375171234567", "BOOKS CENTRE", "пр. Независимости, 5", null));

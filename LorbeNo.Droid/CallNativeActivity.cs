@@ -61,7 +61,7 @@ namespace LorbeNo.Droid
         private PowerManager.WakeLock proximityWakeLock;
         private TextView callTimeView;
         private string phoneNumber;
-        private string[] translateText;
+        private string[] timeUnitLabels;
         private bool isToneEnabled;
         private bool isRinging;
         private bool isHold;
@@ -97,7 +97,7 @@ namespace LorbeNo.Droid
 
                 // Order matters: DateConversion.TimeSpanToString receives these unit labels by
                 // position.
-                translateText = new string[]
+                timeUnitLabels = new string[]
                 {
                     GetString(Resource.String.hster),
                     GetString(Resource.String.hmin),
@@ -374,7 +374,7 @@ namespace LorbeNo.Droid
                 ++callPhoneTimer.SecondsPassed;
 
                 string passedTime = DateConversion
-                    .TimeSpanToString(translateText, TimeSpan.FromSeconds(callPhoneTimer.SecondsPassed));
+                    .TimeSpanToString(timeUnitLabels, TimeSpan.FromSeconds(callPhoneTimer.SecondsPassed));
                 RunOnUiThread(() => callTimeView.Text = passedTime);
             }
         }

@@ -144,12 +144,12 @@ namespace PhonesDAL.Repository
 
         private IQueryable<PhoneOrganizationUnion> ConstructSearchQuery(string query)
         {
-            var phoneOrgsGrouping =
+            var phoneOrgsWithPhones =
                 this.context.PhoneOrganizations.Join(this.context.Phones, po => po.PhoneId, phone => phone.PhoneId,
                     (po, phone) => new { po = po, phone = phone });
 
             var relatedOrganizations =
-                phoneOrgsGrouping.Join(this.context.Organizations, h => h.po.OrganizationId,
+                phoneOrgsWithPhones.Join(this.context.Organizations, h => h.po.OrganizationId,
                         organization => organization.OrganizationId,
                         (h, organization) => new PhoneOrganizationUnion
                         {
